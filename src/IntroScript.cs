@@ -3,7 +3,6 @@ using UnityEngine.UI;
 using GAF;
 using GAF.Core;
 using GAF.Assets;
-using GAF.Events;
 
 /// <summary>
 /// Plays the intro animation and shows the title, hand and enter button at set frames; the skip
