@@ -95,6 +95,12 @@ namespace UnityEngine
 			else Engine.StopTree(this);
 		}
 
+		/// <summary>The active object of that name.</summary>
+		public static GameObject Find(string name)
+		{
+			return Engine.objects.LastOrDefault(go => go.name == name && go.activeInHierarchy);
+		}
+
 		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
 
 		public Component AddComponent(Type type)
@@ -108,6 +114,7 @@ namespace UnityEngine
 		}
 
 		public T GetComponent<T>() { return components.OfType<T>().FirstOrDefault(); }
+		public T[] GetComponents<T>() { return components.OfType<T>().ToArray(); }
 
 		public T GetComponentInChildren<T>()
 		{
@@ -262,6 +269,12 @@ namespace UnityEngine
 			now = 0;
 			frameCount = 0;
 			quit = false;
+		}
+
+		/// <summary>The scene's root objects, those kept across loads left out.</summary>
+		public static List<GameObject> SceneRoots()
+		{
+			return objects.Where(go => go.transform.parent == null && !go.kept).ToList();
 		}
 
 		/// <summary>Turns an object tree into an asset (a prefab): outside every scene, no messages.</summary>

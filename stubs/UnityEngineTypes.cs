@@ -16,6 +16,9 @@ namespace UnityEngine
 		public Vector3 localScale = Vector3.one;
 		public Quaternion localRotation = Quaternion.identity;
 
+		public int childCount { get { return children.Count; } }
+		public Transform GetChild(int index) { return children[index]; }
+
 		public Transform parent { get { return parentTransform; } set { SetParent(value); } }
 
 		public Vector3 position
@@ -272,6 +275,7 @@ namespace UnityEngine.SceneManagement
 
 		public static void LoadScene(string name)
 		{
+			Console.WriteLine("load scene " + name);
 			int index = scenes.FindIndex(s => s.Key == name);
 			if (index < 0)
 			{
