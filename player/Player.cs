@@ -60,7 +60,7 @@ public static class Player
 
 	static void Tap(string name)
 	{
-		GameObject target = GameObject.Find(name);
+		GameObject target = GameObject.Find(name) ?? Labelled(name);
 		if (target == null)
 		{
 			Console.WriteLine("nothing to tap named " + name);
@@ -74,6 +74,17 @@ public static class Player
 			touch.OnMouseUp();
 		}
 		else if (button != null) button.onClick.Invoke();
+	}
+
+	/// <summary>Where no object has the name, the tappable object around a label that shows it.</summary>
+	static GameObject Labelled(string shown)
+	{
+		foreach (GameObject root in Engine.SceneRoots())
+			foreach (Text text in root.GetComponentsInChildren<Text>())
+				if (text.text == shown && text.gameObject.activeInHierarchy)
+					for (Transform t = text.transform; t != null; t = t.parent)
+						if (t.GetComponent<Button>() != null || t.GetComponent<TouchDispatcher>() != null) return t.gameObject;
+		return null;
 	}
 
 	/// <summary>As the engine delivers a drag: begin, the pointer moves onto the target, drag, drop, end.</summary>

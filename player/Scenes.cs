@@ -37,8 +37,12 @@ public static class Scenes
 	{
 		bookBundle = bundle;
 		Engine.Build(IntroAnimPrefab);
+		Engine.Build(PracticePrefabs);
 		SceneManager.RegisterScene("Splash", Splash);
 		SceneManager.RegisterScene("Intro", Intro);
+		SceneManager.RegisterScene("LevelSelection", LevelSelection);
+		SceneManager.RegisterScene("Practice", Practice);
+		SceneManager.RegisterScene("Trophy", Trophy);
 	}
 
 	// helpers: an object, a child with an Image, Text or Button, a tap dispatcher, placeholders
@@ -128,6 +132,139 @@ public static class Scenes
 		anim.enterButton = Btn("Enter", root.transform);
 		anim.enterSplash = Obj("EnterSplash", root.transform);
 		AssetBundleManager.RegisterPrefab("animassets", "IntroAnim", root);
+	}
+
+	static void LevelSelection()
+	{
+		RectTransform canvas = Scene("mapMusic", out AudioSource music);
+		LevelScene map = Obj("Map", canvas).AddComponent<LevelScene>();
+		Taps(Img("Background", canvas).gameObject, "OnBaseTap");
+		map.levelSeqHolderHC = MapHolder("MapHC", canvas, out map.allNodes, out map.unitNodes, out map.reviewNodes);
+		map.levelSeqHolderSC = MapHolder("MapSC", canvas, out map.allNodesSC, out map.unitNodesSC, out map.reviewNodesSC);
+		map.levelSeqHolderSCWelcome = MapHolder("MapSCWelcome", canvas, out map.allNodesSCWelcome, out map.unitNodesSCWelcome, out map.reviewNodesSCWelcome);
+		map.smoke = Img("Smoke", canvas).gameObject;
+		map.smokeAnimator = map.smoke.AddComponent<Animator>();
+		map.waterFlow = Img("WaterFlow", canvas).gameObject;
+		map.waterInside = Img("WaterInside", canvas).gameObject;
+		map.transitionOut = Img("TransitionOut", canvas).gameObject;
+		map.transitionOut.transform.localPosition = new Vector3(0, 1800);
+		map.tapEndHolder = Obj("TapEnd", canvas);
+		map.levelTapSnd = Snd("levelTapSnd");
+		map.clickSnd = Snd("clickSnd");
+		Btn("Practice", canvas, map.LoadPractice);
+		Btn("Trophy", canvas, map.LoadTrophy);
+		Btn("Settings", canvas, map.ShowSettings);
+		SettingsPopup settings = Popup<SettingsPopup>("SettingsPopup", canvas);
+		Btn("Eula", settings.transform, settings.ReadEula);
+		Btn("Credits", settings.transform, settings.ReadCredits);
+		map.settingsPopup = settings;
+	}
+
+	static Color32[] Colors(params uint[] rgb)
+	{
+		return System.Array.ConvertAll(rgb, c => new Color32((byte)(c >> 16), (byte)(c >> 8), (byte)c, 255));
+	}
+
+	/// <summary>One node per row of the book's levels.txt, in row order: units, then reviews, then all.</summary>
+	static GameObject MapHolder(string name, Transform canvas, out UnitNode[] all, out UnitNode[] units, out ReviewNode[] reviews)
+	{
+		GameObject holder = Obj(name, canvas);
+		var allList = new List<UnitNode>();
+		string[] rows = System.IO.File.ReadAllText(System.IO.Path.Combine(Application.streamingAssetsPath, bookBundle, "levels.txt")).Split('\n');
+		for (int row = 1; row < rows.Length; row++)
+		{
+			string title = rows[row].Split(',')[1];
+			bool isUnit = title.Contains("Unit") || title.Contains("Chapter");
+			string nodeName = title.Replace(" ", "");
+			GameObject go = Obj(nodeName, holder.transform);
+			UnitNode node = isUnit ? go.AddComponent<UnitNode>() : go.AddComponent<ReviewNode>();
+			node.unitStateImg = Img(nodeName + "State", go.transform);
+			node.unitText = Txt(nodeName + "Label", go.transform);
+			node.handleImg = Img(nodeName + "Handle", go.transform, "handle");
+			node.handles = Sprites("handleOpen", "handleDone");
+			node.filledPipe = new Sprite("pipeFilled");
+			if (row > 1) node.prevPipeImg = Img(nodeName + "Pipe", go.transform, "pipeEmpty");
+			if (isUnit) node.stateColors = Colors(0x787878, 0x5ac85a, 0xfac828, 0x3ca0fa, 0xf064a0, 0xa06ef0);
+			else
+			{
+				((ReviewNode)node).stageText = Txt(nodeName + "Stage", go.transform);
+				node.isReview = true;
+				node.stateColors = Colors(0x787878, 0x5ac85a, 0xfa9632);
+			}
+			Taps(go, "OnUnitTap");
+			allList.Add(node);
+		}
+		all = allList.ToArray();
+		units = allList.FindAll(n => !(n is ReviewNode)).ToArray();
+		reviews = allList.FindAll(n => n is ReviewNode).ConvertAll(n => (ReviewNode)n).ToArray();
+		return holder;
+	}
+
+	/// <summary>A pause popup with its sound and music toggles and Resume; callers add the other buttons.</summary>
+	public static T Popup<T>(string name, Transform canvas) where T : PausePopup
+	{
+		T popup = Img(name, canvas, "popup").gameObject.AddComponent<T>();
+		popup.musicButtonImage = Btn("Music", popup.transform, popup.ToggleMusic).GetComponent<Image>();
+		popup.soundButtonImage = Btn("Sound", popup.transform, popup.ToggleSound).GetComponent<Image>();
+		popup.musicTextSprite = Img("MusicText", popup.transform);
+		popup.soundTextSprite = Img("SoundText", popup.transform);
+		popup.spritesToToggle = Sprites("soundOn", "soundOff", "musicOn", "musicOff", "labelOn", "labelOff");
+		Btn("Resume", popup.transform, popup.Resume);
+		return popup;
+	}
+
+	static void Practice()
+	{
+		RectTransform canvas = Scene("practiceMusic", out AudioSource music);
+		PracticeScene practice = Obj("Practice", canvas).AddComponent<PracticeScene>();
+		practice.contentArea = Obj("Content", canvas);
+		practice.clickSnd = Snd("clickSnd");
+		Btn("Back", canvas, practice.BackToLevel);
+	}
+
+	static void PracticePrefabs()
+	{
+		GameObject line = new GameObject("PracticeLine");
+		PracticeLine practiceLine = line.AddComponent<PracticeLine>();
+		practiceLine.lockGo = Img("Lock", line.transform, "lock").gameObject;
+		practiceLine.unitText = Txt("UnitName", line.transform);
+		AssetBundleManager.RegisterPrefab("commonassets", "PracticeLine", line);
+
+		GameObject grid = new GameObject("GridHolder");
+		grid.AddComponent<GridLayoutGroup>();
+		AssetBundleManager.RegisterPrefab("commonassets", "GridHolder", grid);
+
+		GameObject card = Img("PracticeCard", null, "cardBase").gameObject;
+		PracticeCard practiceCard = card.AddComponent<PracticeCard>();
+		practiceCard.innerCardImage = Img("CardImage", card.transform);
+		practiceCard.itemNameText = Txt("ItemName", card.transform);
+		card.AddComponent<Button>().onClick.AddListener(practiceCard.TapItem);
+		AssetBundleManager.RegisterPrefab("commonassets", "PracticeCard", card);
+	}
+
+	static void Trophy()
+	{
+		RectTransform canvas = Scene("trophyMusic", out AudioSource music);
+		TrophyScene trophy = Obj("Trophy", canvas).AddComponent<TrophyScene>();
+		trophy.clickSnd = Snd("clickSnd");
+		trophy.trophyCells = new TrophyCell[4];
+		Material grey = new Material { name = "grey" };
+		for (int i = 0; i < 4; i++)
+		{
+			string cellName = "Trophy" + (i + 1);
+			TrophyCell cell = Obj(cellName, trophy.transform).AddComponent<TrophyCell>();
+			cell.stageText = Txt(cellName + "Stage", cell.transform);
+			cell.scoreText = Txt(cellName + "Score", cell.transform);
+			cell.trophies = Sprites("trophyGrey", "trophyBronze", "trophySilver", "trophyGold");
+			cell.trophyImages = new Image[4];
+			for (int t = 0; t < 4; t++)
+			{
+				cell.trophyImages[t] = Img(cellName + "Tier" + (t + 1), cell.transform);
+				cell.trophyImages[t].material = grey;
+			}
+			trophy.trophyCells[i] = cell;
+		}
+		Btn("Back", canvas, trophy.BackToLevel);
 	}
 
 	static MM_AnimatedCharacter.NamedAnimation Anim(string animTag, float start, float end)

@@ -127,6 +127,13 @@ namespace UnityEngine
 			}
 			return default(T);
 		}
+
+		public T[] GetComponentsInChildren<T>()
+		{
+			var found = new List<T>(GetComponents<T>());
+			foreach (Transform child in transform.children) found.AddRange(child.gameObject.GetComponentsInChildren<T>());
+			return found.ToArray();
+		}
 	}
 
 	public class Component : Object

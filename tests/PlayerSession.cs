@@ -25,6 +25,20 @@ public class PlayerSession : IDisposable {
 		return output.ToString();
 	}
 
+	/// <summary>From the start through the intro to the map.</summary>
+	public string ToMap() { return Run("wait 3", "tap Skip", "tap Enter", "wait 2"); }
+
+	/// <summary>A copy of the shipped book under another bundle name, with another Book id.</summary>
+	public static string BookCopy(string bookId) {
+		string assets = Application.streamingAssetsPath, bundle = "copy" + bookId.ToLower();
+		Directory.CreateDirectory(Path.Combine(assets, bundle));
+		foreach (string file in Directory.GetFiles(Path.Combine(assets, "sc2")))
+			File.Copy(file, Path.Combine(assets, bundle, Path.GetFileName(file)), true);
+		string settings = Path.Combine(assets, bundle, "settings.plist");
+		File.WriteAllText(settings, File.ReadAllText(settings).Replace("<string>SC2</string>", "<string>" + bookId + "</string>"));
+		return bundle;
+	}
+
 	public static int Count(string text, string part) {
 		return text.Split(part).Length - 1;
 	}

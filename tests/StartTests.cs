@@ -59,8 +59,12 @@ public class StartTests {
 	[Fact]
 	public void DeleteUserRemovesTheSaveAndStartsAgainWithANewUser() {
 		using var session = new PlayerSession();
-		session.Run("wait 3", "tap Skip", "tap Enter", "wait 1");
+		session.Run("wait 3");
 		Singleton<UserDataManager>.Instance.currentUser.currentUnit = 3;
+		session.Run("tap Skip", "tap Enter", "wait 2");
+		session.Restart();
+		session.Run("wait 3");
+		Assert.Equal(3, Singleton<UserDataManager>.Instance.currentUser.currentUnit);
 		Assert.True(File.Exists(session.SaveFile));
 		string output = session.Run("tap DeleteUser");
 		Assert.False(File.Exists(session.SaveFile));
