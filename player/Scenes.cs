@@ -43,6 +43,8 @@ public static class Scenes
 		SceneManager.RegisterScene("LevelSelection", LevelSelection);
 		SceneManager.RegisterScene("Practice", Practice);
 		SceneManager.RegisterScene("Trophy", Trophy);
+		SceneManager.RegisterScene("SingleTapGame", () => Platforms(Game<SingleTapGame>("game1Music")));
+		SceneManager.RegisterScene("DoubleTapGame", () => Platforms(Game<DoubleTapGame>("game3Music")));
 	}
 
 	// helpers: an object, a child with an Image, Text or Button, a tap dispatcher, placeholders
@@ -265,6 +267,121 @@ public static class Scenes
 			trophy.trophyCells[i] = cell;
 		}
 		Btn("Back", canvas, trophy.BackToLevel);
+	}
+
+	/// <summary>What every game scene holds; the tap games (all but the review) add bonus, score, timer
+	/// and end popups. The parts come before "Game", so their Start runs before the game hides them.</summary>
+	static T Game<T>(string music) where T : BaseGame
+	{
+		RectTransform canvas = Scene(music, out AudioSource source);
+		Speaker speaker = Img("Speaker", canvas, "speaker").gameObject.AddComponent<Speaker>();
+		speaker.speakerFrames = Sprites("speaker0", "speaker1", "speaker2");
+		speaker.speakerRenderer = speaker.GetComponent<Image>();
+		speaker.textBase = Img("SpeakerBubble", canvas, "bubble").gameObject;
+		speaker.itemText = Txt("SpeakerText", speaker.textBase.transform);
+		Taps(speaker.gameObject, "OnSpeakerTap");
+		bool tapGame = typeof(T) != typeof(ReviewGame);
+		Bonus bonus = null;
+		Score score = null;
+		Timer timer = null;
+		if (tapGame)
+		{
+			bonus = Obj("Bonus", canvas).AddComponent<Bonus>();
+			bonus.blueBlob = new Sprite("blueBlob");
+			bonus.purpleBlob = new Sprite("purpleBlob");
+			bonus.liquid = Img("BonusLiquid", bonus.transform, "bonusLiquid");
+			bonus.firstBonus = Img("BonusFirst", bonus.transform);
+			bonus.secondBonus = Img("BonusSecond", bonus.transform);
+			bonus.thirdBonus = Img("BonusThird", bonus.transform);
+			bonus.purpleButton = Img("BonusStar", bonus.transform, "bonusStar").gameObject;
+			Taps(bonus.purpleButton, "OnBonusTap");
+			bonus.fillSnd = Snd("fillSnd");
+			score = ScoreParts("Score", canvas);
+			timer = Obj("Timer", canvas).AddComponent<Timer>();
+			timer.liquid = Img("TimerLiquid", timer.transform, "timerLiquid");
+			timer.timerUpNotificationName = "OnTimerUp";
+			timer.refillSnd = Snd("refillSnd");
+		}
+		T game = Obj("Game", canvas).AddComponent<T>();
+		game.speakerScript = speaker;
+		game.bonusScript = bonus;
+		game.scoreScript = score;
+		game.timerScript = timer;
+		game.transitionIn = Img("TransitionIn", canvas, "wipe").gameObject;
+		game.tutorialAlerts = Sprites("tutorialHard", "tutorialGame");
+		game.levelAlertSprites = Sprites("levelAlert1", "levelAlert2", "levelAlert3");
+		game.levelAlertOverlay = Img("LevelAlert", canvas).gameObject;
+		game.disablerOverlay = Img("Disabler", canvas, "disabler").gameObject;
+		game.tutorialRenderer = Img("Tutorial", canvas);
+		Taps(game.tutorialRenderer.gameObject, "OnTutorialTap");
+		game.mainMusic = Snd(music);
+		game.aSource = source;
+		PausePopup pause = Popup<PausePopup>("PausePopup", canvas);
+		Btn("Replay", pause.transform, pause.Reload);
+		Btn("Map", pause.transform, pause.BackToMap);
+		game.pausePopup = pause;
+		Btn("Pause", canvas, game.PauseGame);
+		game.allAchievementSprites = Sprites("allBonus", "perfect", "noHit", "speed", "doubleTrouble", "fastFingers", "wordsmith1", "wordsmith2", "wordsmith3", "pioneer", "explorer");
+		game.clickSnd = Snd("clickSnd");
+		if (tapGame)
+		{
+			game.gameEndPopup = EndPopup<GameEndPopup>("GameEnd", "", canvas);
+			game.stageClearPopup = EndPopup<GameEndPopup>("StageClear", "Clear", canvas);
+		}
+		game.GetType().GetField("canvas").SetValue(game, canvas);
+		return game;
+	}
+
+	static Score ScoreParts(string name, Transform parent)
+	{
+		Score score = Img(name, parent, "level1").gameObject.AddComponent<Score>();
+		score.baseRenderer = score.GetComponent<Image>();
+		score.level1 = score.baseRenderer.sprite;
+		score.level2 = new Sprite("level2");
+		score.level3 = new Sprite("level3");
+		score.level4 = new Sprite("level4");
+		score.currentScoreTxt = Txt(name + "Current", score.transform);
+		score.targetScoreTxt = Txt(name + "Target", score.transform);
+		score.scoreAchieveNotificationName = "OnScoreAchieved";
+		return score;
+	}
+
+	/// <summary>An end popup; its buttons are named with the prefix, e.g. "ClearNext".</summary>
+	static T EndPopup<T>(string name, string buttonPrefix, Transform canvas) where T : GameEndPopup
+	{
+		T popup = Img(name, canvas, "popup").gameObject.AddComponent<T>();
+		popup.congratsTxt = Txt(name + "Congrats", popup.transform);
+		popup.scorePrefab = ScoreParts(name + "Score", popup.transform);
+		popup.charRenderer = Img(name + "Char", popup.transform);
+		Taps(popup.charRenderer.gameObject, "OnPopupTap");
+		popup.happy = new Sprite("happy");
+		popup.sad = new Sprite("sad");
+		popup.giggle = Snd("giggle");
+		popup.win = Snd("win");
+		popup.loose = Snd("loose");
+		popup.clear = Snd("clear");
+		popup.achievementHolder = Obj(name + "Achievements", popup.transform);
+		GameObject item = new GameObject("AchievementItem");
+		Image icon = Img("AchievementIcon", item.transform);
+		icon.gameObject.AddComponent<AchievementImage>().innerImage = icon;
+		popup.achievementItem = Engine.MakeAsset(item);
+		popup.stageCompleteTitleGo = Img(name + "Title", popup.transform, "stageComplete").gameObject;
+		popup.nextButton = Btn(buttonPrefix + "Next", popup.transform, popup.Next);
+		Btn(buttonPrefix + "Again", popup.transform, popup.Reload);
+		Btn(buttonPrefix + "Back", popup.transform, popup.BackToMap);
+		return popup;
+	}
+
+	/// <summary>The five platforms of the single and double tap games, at the x where they rest.</summary>
+	static void Platforms(BaseGame game)
+	{
+		var platforms = new GameObject[5];
+		for (int i = 0; i < 5; i++)
+		{
+			platforms[i] = Img("Platform" + i, game.transform.parent, "platform").gameObject;
+			platforms[i].transform.localPosition = new Vector3(-800 + 400 * i, -300);
+		}
+		game.GetType().GetField("platforms").SetValue(game, platforms);
 	}
 
 	static MM_AnimatedCharacter.NamedAnimation Anim(string animTag, float start, float end)
