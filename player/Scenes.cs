@@ -38,12 +38,14 @@ public static class Scenes
 		bookBundle = bundle;
 		Engine.Build(IntroAnimPrefab);
 		Engine.Build(PracticePrefabs);
+		Engine.Build(WeightAnimPrefab);
 		SceneManager.RegisterScene("Splash", Splash);
 		SceneManager.RegisterScene("Intro", Intro);
 		SceneManager.RegisterScene("LevelSelection", LevelSelection);
 		SceneManager.RegisterScene("Practice", Practice);
 		SceneManager.RegisterScene("Trophy", Trophy);
 		SceneManager.RegisterScene("SingleTapGame", () => Platforms(Game<SingleTapGame>("game1Music")));
+		SceneManager.RegisterScene("DragAndDropGame", DragAndDropGame);
 		SceneManager.RegisterScene("DoubleTapGame", () => Platforms(Game<DoubleTapGame>("game3Music")));
 	}
 
@@ -382,6 +384,59 @@ public static class Scenes
 			platforms[i].transform.localPosition = new Vector3(-800 + 400 * i, -300);
 		}
 		game.GetType().GetField("platforms").SetValue(game, platforms);
+	}
+
+	static void DragAndDropGame()
+	{
+		DragAndDropGame game = Game<DragAndDropGame>("game2Music");
+		Transform canvas = game.transform.parent;
+		Transform shelf = Img("Shelf", canvas, "shelf").transform;
+		shelf.localPosition = new Vector3(0, -400);
+		game.allCardsInShelf = new DraggingCard[4];
+		for (int i = 0; i < 4; i++)
+		{
+			GameObject go = Img("Card" + (i + 1), shelf, "cardBase").gameObject;
+			go.transform.localPosition = new Vector3(-300 + 200 * i, 0);
+			go.AddComponent<LayoutElement>();
+			DraggingCard card = go.AddComponent<DraggingCard>();
+			card.innerCardImage = Img("Card" + (i + 1) + "Image", go.transform);
+			card.innerCardImage.gameObject.AddComponent<CanvasGroup>();
+			card.myCanvas = canvas.GetComponent<Canvas>();
+			card.shelf = shelf;
+			game.allCardsInShelf[i] = card;
+		}
+		game.dropPositions = new Vector2[5];
+		for (int i = 0; i < 5; i++) game.dropPositions[i] = new Vector2(-200 + 100 * i, 100);
+		game.cardDrop = Obj("Drop", canvas);
+		game.cardDrop.AddComponent<CardDropSlot>();
+	}
+
+	/// <summary>The scale: a clip with five card faces and five card bases, idle then add1..add5.</summary>
+	static void WeightAnimPrefab()
+	{
+		GameObject root = new GameObject("WeightAnim");
+		WeightAnimation weight = root.AddComponent<WeightAnimation>();
+		weight.clip = root.AddComponent<GAFMovieClip>();
+		var faces = new GAFObject[5];
+		var bases = new GAFObject[5];
+		for (int i = 0; i < 5; i++)
+		{
+			faces[i] = Obj("Card" + (i + 1) + "Face", root.transform).AddComponent<GAFObject>();
+			bases[i] = Obj("Card" + (i + 1) + "Base", root.transform).AddComponent<GAFObject>();
+		}
+		weight.card1Obj = faces[0]; weight.card2Obj = faces[1]; weight.card3Obj = faces[2]; weight.card4Obj = faces[3]; weight.card5Obj = faces[4];
+		weight.card1BaseObj = bases[0]; weight.card2BaseObj = bases[1]; weight.card3BaseObj = bases[2]; weight.card4BaseObj = bases[3]; weight.card5BaseObj = bases[4];
+		weight.cardBrokenFrame = new Sprite("cardBrokenFrame");
+		weight.cardFrame = new Sprite("cardFrame");
+		string[] tags = { "idle", "add1", "add2", "add3", "add4", "add5" };
+		weight.animNames = new WeightAnimation.NamedAnimation[6];
+		for (int i = 0; i < 6; i++)
+			weight.animNames[i] = new WeightAnimation.NamedAnimation { animTag = tags[i], animFrames = new Vector2(i * 40, i * 40 + 30) };
+		weight.audioArray = new[] { Snd("groan1"), Snd("groan2"), Snd("groan3"), Snd("groan4"), Snd("groan5"), Snd("discard") };
+		weight.groanFrame = 10;
+		weight.discardFrame = 20;
+		weight.animEndEventToDispatch = "OnWeightAnimEnd";
+		AssetBundleManager.RegisterPrefab("animassets", "WeightAnim", root);
 	}
 
 	static MM_AnimatedCharacter.NamedAnimation Anim(string animTag, float start, float end)
