@@ -47,6 +47,7 @@ public static class Scenes
 		SceneManager.RegisterScene("SingleTapGame", () => Platforms(Game<SingleTapGame>("game1Music")));
 		SceneManager.RegisterScene("DragAndDropGame", DragAndDropGame);
 		SceneManager.RegisterScene("DoubleTapGame", () => Platforms(Game<DoubleTapGame>("game3Music")));
+		SceneManager.RegisterScene("ReviewGame", ReviewGame);
 	}
 
 	// helpers: an object, a child with an Image, Text or Button, a tap dispatcher, placeholders
@@ -384,6 +385,38 @@ public static class Scenes
 			platforms[i].transform.localPosition = new Vector3(-800 + 400 * i, -300);
 		}
 		game.GetType().GetField("platforms").SetValue(game, platforms);
+	}
+
+	static void ReviewGame()
+	{
+		ReviewGame game = Game<ReviewGame>("reviewMusic");
+		Transform canvas = game.transform.parent;
+		RoundTimer timer = Obj("RoundTimer", canvas).AddComponent<RoundTimer>();
+		timer.liquid = Img("RoundTimerLiquid", timer.transform, "timerLiquid");
+		timer.scoreText = Txt("RoundScore", timer.transform);
+		timer.timerUpNotificationName = "OnRoundTimerUp";
+		game.roundTimerScript = timer;
+		game.musicLoops = new AudioClip[10];
+		for (int i = 0; i < 10; i++) game.musicLoops[i] = Snd("loop" + (i + 1));
+		game.lifeIcons = new[] { Img("Life1", canvas, "life"), Img("Life2", canvas, "life"), Img("Life3", canvas, "life") };
+		game.achievementAlerts = Sprites("alertDouble", "alertFast", "alertWordsmith1", "alertWordsmith2", "alertWordsmith3");
+		game.lifeSprites = Sprites("life", "lifeLost");
+		game.multiplierSprite = Img("Multiplier", canvas, "multiplier");
+		game.achievementAlertSprite = Img("AchievementAlert", canvas);
+		string[] parts = { "Gear0", "Gear1", "Gear2", "Machine", "TopBelt1", "TopBelt2", "LowerBelt1", "LowerBelt2" };
+		game.contraptions = new GameObject[8];
+		for (int i = 0; i < 8; i++)
+		{
+			game.contraptions[i] = Img(parts[i], canvas, parts[i].ToLower()).gameObject;
+			if (i >= 4) game.contraptions[i].transform.localPosition = new Vector3(i % 2 == 0 ? 0 : 1136, i < 6 ? 71 : -440);
+		}
+		ReviewEndPopup popup = EndPopup<ReviewEndPopup>("ReviewEnd", "", canvas);
+		popup.badge = Img("ReviewEndBadge", popup.transform);
+		popup.scoreText = Txt("ReviewEndPoints", popup.transform);
+		popup.titleText = Txt("ReviewEndHeading", popup.transform);
+		game.reviewEndPopup = popup;
+		game.lifeLostSnd = Snd("lifeLostSnd");
+		game.multiplierSnd = Snd("multiplierSnd");
 	}
 
 	static void DragAndDropGame()

@@ -13,6 +13,7 @@ public class PlayerSession : IDisposable {
 	public PlayerSession(string bundle = "sc2") {
 		Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", dataPath);
 		Console.SetOut(output);
+		UnityEngine.Random.InitState(7);
 		Player.Start(bundle);
 	}
 
@@ -41,6 +42,13 @@ public class PlayerSession : IDisposable {
 		return Run("tap " + node, "wait 3", "tap Tutorial", "wait 2.5");
 	}
 
+	/// <summary>Runs frames, a quarter second at a time, until the player prints the text (at most 60 s).</summary>
+	public string WaitFor(string text) {
+		string output = "";
+		for (int i = 0; i < 240 && !output.Contains(text); i++) output += Run("wait 0.25");
+		return output;
+	}
+
 	/// <summary>The word the speaker said last.</summary>
 	public string Said() {
 		string text = transcript.ToString();
@@ -67,9 +75,11 @@ public class PlayerSession : IDisposable {
 	/// <summary>A copy of the shipped book under another bundle name, with another Book id.</summary>
 	public static string BookCopy(string bookId) {
 		string assets = Application.streamingAssetsPath, bundle = "copy" + bookId.ToLower();
-		Directory.CreateDirectory(Path.Combine(assets, bundle));
-		foreach (string file in Directory.GetFiles(Path.Combine(assets, "sc2")))
-			File.Copy(file, Path.Combine(assets, bundle, Path.GetFileName(file)), true);
+		foreach (string folder in new[] { "", "sprites" }) {
+			Directory.CreateDirectory(Path.Combine(assets, bundle + folder));
+			foreach (string file in Directory.GetFiles(Path.Combine(assets, "sc2" + folder)))
+				File.Copy(file, Path.Combine(assets, bundle + folder, Path.GetFileName(file)), true);
+		}
 		string settings = Path.Combine(assets, bundle, "settings.plist");
 		File.WriteAllText(settings, File.ReadAllText(settings).Replace("<string>SC2</string>", "<string>" + bookId + "</string>"));
 		return bundle;
