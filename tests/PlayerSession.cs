@@ -93,6 +93,7 @@ public class PlayerSession : IDisposable {
 	public void Dispose() {
 		Console.SetOut(console);
 		Engine.Reset();
+		Directory.Delete(dataPath, true);
 		string text = transcript.ToString();
 		if (text.Contains("Exception:")) throw new Exception(text.Substring(text.IndexOf("Exception:")));
 	}
