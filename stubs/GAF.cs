@@ -28,7 +28,6 @@ namespace GAF.Core
 		float elapsed;
 
 		public GAF.Assets.GAFSettings settings { get { return clipSettings; } }
-		public uint currentFrame { get { return frame; } }
 
 		public void addTrigger(Action<GAFInternal.Core.GAFBaseClip> callback, uint frameNumber)
 		{
