@@ -44,9 +44,9 @@ public static class Scenes
 		SceneManager.RegisterScene("LevelSelection", LevelSelection);
 		SceneManager.RegisterScene("Practice", Practice);
 		SceneManager.RegisterScene("Trophy", Trophy);
-		SceneManager.RegisterScene("SingleTapGame", () => Platforms(Game<SingleTapGame>("game1Music")));
+		SceneManager.RegisterScene("SingleTapGame", SingleTapGame);
 		SceneManager.RegisterScene("DragAndDropGame", DragAndDropGame);
-		SceneManager.RegisterScene("DoubleTapGame", () => Platforms(Game<DoubleTapGame>("game3Music")));
+		SceneManager.RegisterScene("DoubleTapGame", DoubleTapGame);
 		SceneManager.RegisterScene("ReviewGame", ReviewGame);
 	}
 
@@ -144,9 +144,10 @@ public static class Scenes
 		RectTransform canvas = Scene("mapMusic", out AudioSource music);
 		LevelScene map = Obj("Map", canvas).AddComponent<LevelScene>();
 		Taps(Img("Background", canvas).gameObject, "OnBaseTap");
-		map.levelSeqHolderHC = MapHolder("MapHC", canvas, out map.allNodes, out map.unitNodes, out map.reviewNodes);
-		map.levelSeqHolderSC = MapHolder("MapSC", canvas, out map.allNodesSC, out map.unitNodesSC, out map.reviewNodesSC);
-		map.levelSeqHolderSCWelcome = MapHolder("MapSCWelcome", canvas, out map.allNodesSCWelcome, out map.unitNodesSCWelcome, out map.reviewNodesSCWelcome);
+		string[] rows = System.IO.File.ReadAllText(System.IO.Path.Combine(Application.streamingAssetsPath, bookBundle, "levels.txt")).Split('\n');
+		map.levelSeqHolderHC = MapHolder("MapHC", canvas, rows, out map.allNodes, out map.unitNodes, out map.reviewNodes);
+		map.levelSeqHolderSC = MapHolder("MapSC", canvas, rows, out map.allNodesSC, out map.unitNodesSC, out map.reviewNodesSC);
+		map.levelSeqHolderSCWelcome = MapHolder("MapSCWelcome", canvas, rows, out map.allNodesSCWelcome, out map.unitNodesSCWelcome, out map.reviewNodesSCWelcome);
 		map.smoke = Img("Smoke", canvas).gameObject;
 		map.smokeAnimator = map.smoke.AddComponent<Animator>();
 		map.waterFlow = Img("WaterFlow", canvas).gameObject;
@@ -171,11 +172,10 @@ public static class Scenes
 	}
 
 	/// <summary>One node per row of the book's levels.txt, in row order: units, then reviews, then all.</summary>
-	static GameObject MapHolder(string name, Transform canvas, out UnitNode[] all, out UnitNode[] units, out ReviewNode[] reviews)
+	static GameObject MapHolder(string name, Transform canvas, string[] rows, out UnitNode[] all, out UnitNode[] units, out ReviewNode[] reviews)
 	{
 		GameObject holder = Obj(name, canvas);
 		var allList = new List<UnitNode>();
-		string[] rows = System.IO.File.ReadAllText(System.IO.Path.Combine(Application.streamingAssetsPath, bookBundle, "levels.txt")).Split('\n');
 		for (int row = 1; row < rows.Length; row++)
 		{
 			string title = rows[row].Split(',')[1];
@@ -274,9 +274,9 @@ public static class Scenes
 
 	/// <summary>What every game scene holds; the tap games (all but the review) add bonus, score, timer
 	/// and end popups. The parts come before "Game", so their Start runs before the game hides them.</summary>
-	static T Game<T>(string music) where T : BaseGame
+	static T Game<T>(string music, out RectTransform canvas) where T : BaseGame
 	{
-		RectTransform canvas = Scene(music, out AudioSource source);
+		canvas = Scene(music, out AudioSource source);
 		Speaker speaker = Img("Speaker", canvas, "speaker").gameObject.AddComponent<Speaker>();
 		speaker.speakerFrames = Sprites("speaker0", "speaker1", "speaker2");
 		speaker.speakerRenderer = speaker.GetComponent<Image>();
@@ -331,7 +331,6 @@ public static class Scenes
 			game.gameEndPopup = EndPopup<GameEndPopup>("GameEnd", "", canvas);
 			game.stageClearPopup = EndPopup<GameEndPopup>("StageClear", "Clear", canvas);
 		}
-		game.GetType().GetField("canvas").SetValue(game, canvas);
 		return game;
 	}
 
@@ -375,22 +374,36 @@ public static class Scenes
 		return popup;
 	}
 
+	static void SingleTapGame()
+	{
+		SingleTapGame game = Game<SingleTapGame>("game1Music", out RectTransform canvas);
+		game.canvas = canvas;
+		game.platforms = Platforms(canvas);
+	}
+
+	static void DoubleTapGame()
+	{
+		DoubleTapGame game = Game<DoubleTapGame>("game3Music", out RectTransform canvas);
+		game.canvas = canvas;
+		game.platforms = Platforms(canvas);
+	}
+
 	/// <summary>The five platforms of the single and double tap games, at the x where they rest.</summary>
-	static void Platforms(BaseGame game)
+	static GameObject[] Platforms(Transform canvas)
 	{
 		var platforms = new GameObject[5];
 		for (int i = 0; i < 5; i++)
 		{
-			platforms[i] = Img("Platform" + i, game.transform.parent, "platform").gameObject;
+			platforms[i] = Img("Platform" + i, canvas, "platform").gameObject;
 			platforms[i].transform.localPosition = new Vector3(-800 + 400 * i, -300);
 		}
-		game.GetType().GetField("platforms").SetValue(game, platforms);
+		return platforms;
 	}
 
 	static void ReviewGame()
 	{
-		ReviewGame game = Game<ReviewGame>("reviewMusic");
-		Transform canvas = game.transform.parent;
+		ReviewGame game = Game<ReviewGame>("reviewMusic", out RectTransform canvas);
+		game.canvas = canvas;
 		RoundTimer timer = Obj("RoundTimer", canvas).AddComponent<RoundTimer>();
 		timer.liquid = Img("RoundTimerLiquid", timer.transform, "timerLiquid");
 		timer.scoreText = Txt("RoundScore", timer.transform);
@@ -421,8 +434,8 @@ public static class Scenes
 
 	static void DragAndDropGame()
 	{
-		DragAndDropGame game = Game<DragAndDropGame>("game2Music");
-		Transform canvas = game.transform.parent;
+		DragAndDropGame game = Game<DragAndDropGame>("game2Music", out RectTransform canvas);
+		game.canvas = canvas;
 		Transform shelf = Img("Shelf", canvas, "shelf").transform;
 		shelf.localPosition = new Vector3(0, -400);
 		game.allCardsInShelf = new DraggingCard[4];
