@@ -327,9 +327,11 @@ public class DoubleTapGame : BaseGame
 		cardsOnScreen.Remove (currentCard);
 		cardsOnDeck.Add (currentCard);
 		MM_Card card = GetSortedCardByWeight();
-		// Only cardSprite is set here; the InitialiseCard path for cards without a sprite is not
-		// used on refills.
-		character.SetCardTexture(card.cardSprite);
+		if (card.cardSprite != null) {
+			character.SetCardTexture(card.cardSprite);
+		} else {
+			character.InitialiseCard (card.keySoundName);
+		}
 		card.characterHoldingThis = character;
 		AskQuestion ();
 	}

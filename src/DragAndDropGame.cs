@@ -162,7 +162,7 @@ public class DragAndDropGame : BaseGame
 		DraggingCard card = cardDragged.GetComponent<DraggingCard> ();
 		if (currentCard.cardHoldingThis.Equals(card)) {
 			weightAnimation.ShowCard (emptyCardPointer);
-			weightAnimation.SetCard (emptyCardPointer, currentCard.cardSprite);
+			weightAnimation.SetCard (emptyCardPointer, card.innerCardImage.sprite);
 			// Plays animations named "add1" to "add5"; OnWeightAnimEnd moves the pointer forward
 			// when each one finishes.
 			weightAnimation.playTaggedAnimation ("add" + emptyCardPointer.ToString ());
@@ -254,7 +254,11 @@ public class DragAndDropGame : BaseGame
 		// Weighed cards are held out of the deck until the scale resets or the deck runs out.
 		cardsInWeigh.Add (currentCard);
 		MM_Card temp = GetSortedCardByWeight();
-		card.SetCard(temp.cardSprite);
+		if (temp.cardSprite != null) {
+			card.SetCard (temp.cardSprite);
+		} else {
+			card.LoadCard (temp.keySoundName);
+		}
 		temp.cardHoldingThis = card;
 		card.gameObject.SetActive (true);
 		AskQuestion ();

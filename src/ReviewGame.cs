@@ -812,7 +812,14 @@ public class ReviewGame : BaseGame
 		// Select New Card (Sorted by Priorities)
 		MM_Card newCard = GetSortedCardByWeight();
 
-		script.SetCardTexture(newCard.cardSprite);
+		if(newCard.cardSprite != null)
+		{
+			script.SetCardTexture(newCard.cardSprite);
+		}
+		else
+		{
+			script.InitialiseCard(newCard.keySoundName);
+		}
 
 		// Set this new character to new card. Also passes it back to Current Card
 		newCard.characterHoldingThis = script;

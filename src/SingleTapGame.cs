@@ -373,7 +373,14 @@ public class SingleTapGame : BaseGame
 		
 		// The character keeps its spot and only its card changes; the finished card goes back to
 		// the deck so it can come up again.
-		theChar.SetCardTexture(nextCard.cardSprite);
+		if (nextCard.cardSprite != null)
+		{
+			theChar.SetCardTexture(nextCard.cardSprite);
+		}
+		else
+		{
+			theChar.InitialiseCard(nextCard.keySoundName);
+		}
 		nextCard.characterHoldingThis = theChar;
 		
 		AskQuestion();

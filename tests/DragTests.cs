@@ -43,5 +43,10 @@ public class DragTests {
 		Assert.Equal(5, PlayerSession.Count(output, "Face texture="));
 		Assert.Equal(10, PlayerSession.Count(output, " hidden"));
 		Assert.Contains("ScoreCurrent text=\"10\"", output);
+		session.Restart(PlayerSession.BookWithTheSpecialPictureNamedAfterItsSound());
+		session.StartGame("Unit2", 1, 2);
+		for (int i = 0; i < 10; i++)
+			session.Run("drag " + ShelfCard(session, session.Said() == "tv" ? "television" : session.Said()) + " Drop", "wait 2");
+		Assert.Contains("GameEndScoreCurrent text=\"20\"", session.Run("show"));
 	}
 }

@@ -38,6 +38,21 @@ public class GameTests {
 	}
 
 	[Fact]
+	public void ACardWhosePictureIsNamedAfterItsSoundIsDrawnOnRefillsToo() {
+		using var session = new PlayerSession();
+		foreach (string node in new[] { "Unit1", "Unit3" }) {
+			session.Restart(PlayerSession.BookWithTheSpecialPictureNamedAfterItsSound());
+			session.StartGame(node, 1, 3);
+			for (int i = 0; i < 6; i++) {
+				string holder = session.Holder(session.Said() == "tv" ? "television" : session.Said());
+				Assert.NotNull(holder);
+				if (node == "Unit3") session.Run("tap " + holder, "wait 1");
+				session.Run("tap " + holder, "wait 2");
+			}
+		}
+	}
+
+	[Fact]
 	public void NextStepsTheDifficultyThenMovesToTheNextUnitsGame() {
 		using var session = new PlayerSession();
 		session.StartGame("Unit1");

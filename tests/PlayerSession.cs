@@ -85,6 +85,15 @@ public class PlayerSession : IDisposable {
 		return bundle;
 	}
 
+	/// <summary>A copy of the shipped book whose special word "tv" has its picture under its sound's name, and is in units 1 to 3.</summary>
+	public static string BookWithTheSpecialPictureNamedAfterItsSound() {
+		string bundle = BookCopy("SC2"), folder = Path.Combine(Application.streamingAssetsPath, bundle);
+		File.Move(Path.Combine(folder + "sprites", "tv.png"), Path.Combine(folder + "sprites", "television.png"), true);
+		string levels = Path.Combine(folder, "levels.txt");
+		File.WriteAllText(levels, File.ReadAllText(levels).Replace(",bed;", ",tv;").Replace(",sun;", ",tv;"));
+		return bundle;
+	}
+
 	public static int Count(string text, string part) {
 		return text.Split(part).Length - 1;
 	}
