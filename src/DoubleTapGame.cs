@@ -355,8 +355,10 @@ public class DoubleTapGame : BaseGame
 		if (!gameIsRunning) {
 			return;
 		}
-		// A pending delayed replace is cancelled; the resume logic outside this file has to
-		// restart the flow.
+		// A pending delayed replace is cancelled and kept for the resume to run.
+		if (IsInvoking ("ReplaceAndAsk")) {
+			MethodToCall = ReplaceAndAsk;
+		}
 		CancelInvoke ("ReplaceAndAsk");
 		base.PauseGame ();
 	}

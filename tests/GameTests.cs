@@ -145,9 +145,10 @@ public class GameTests {
 		string output = session.Run("tap " + holder, "wait 1");
 		Assert.Contains("play flip", output);
 		Assert.DoesNotContain("play cheer", output);
-		output = session.Run("tap " + holder, "wait 1");
+		output = session.Run("tap " + holder) + session.WaitFor("correct just ended!");
 		Assert.Contains("play cheer", output);
 		Assert.Equal(2, GameObject.Find("Score").GetComponent<Score>().currentScore);
+		Assert.Contains("Saying", session.Run("tap Pause", "wait 1", "tap Resume", "wait 1"));
 		session.Run("escape", "wait 0.1");
 		Assert.True(Engine.quit);
 	}
