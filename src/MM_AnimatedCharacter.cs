@@ -68,6 +68,8 @@ public class MM_AnimatedCharacter : MonoBehaviour {
     public void playTaggedAnimation (string anim) {
 		// Stops a pending WaitAndResume so a queued idle cannot override this animation.
 		StopAllCoroutines ();
+		// Triggers of an animation still running are cleared before the new one is set up.
+		clip.removeAllTriggers ();
 		bool noSound = false;
 		// "silentflipoff" plays the flipoff frames without the flip sound.
 		if (anim.Equals ("silentflipoff")) {

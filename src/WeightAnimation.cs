@@ -72,6 +72,8 @@ public class WeightAnimation : MonoBehaviour
 	public void playTaggedAnimation(string anim)
 	{
 		StopAllCoroutines();
+		// Triggers of an animation still running are cleared before the new one is set up.
+		clip.removeAllTriggers();
 		
 		Vector2 animFrames = new Vector2();
 		
@@ -112,8 +114,7 @@ public class WeightAnimation : MonoBehaviour
 		namedAnimPlaying = anim;
 		
 		clip.gotoAndPlay( (uint)animFrames.x);
-		// GoIdle runs at the end frame. Triggers added here are cleared only by GoIdle, so each
-		// call's triggers fire once.
+		// GoIdle runs at the end frame and clears the triggers, so each call's triggers fire once.
 		clip.addTrigger(GoIdle, (uint)animFrames.y);
 	}
 	
