@@ -38,9 +38,8 @@ public class Score : MonoBehaviour {
 		
 		currentScore += moreScore;
 		
-		// Only an exact hit of the target notifies, so overshooting past it never posts the
-		// notification.
-		if(currentScore == targetScore) {
+		// Reaching or passing the target clamps and notifies.
+		if(currentScore >= targetScore) {
 			currentScore = targetScore;
 			NotificationCenter.DefaultCenter.PostNotification(this, scoreAchieveNotificationName);
 		}
@@ -51,7 +50,7 @@ public class Score : MonoBehaviour {
 	public void UpdateScore(int newScore) {
 		currentScore = newScore;
 		
-		// Unlike AddScore, reaching or passing the target clamps and notifies.
+		// As in AddScore, reaching or passing the target clamps and notifies.
 		if(currentScore >= targetScore) {
 			currentScore = targetScore;
 			NotificationCenter.DefaultCenter.PostNotification(this, scoreAchieveNotificationName);
