@@ -156,7 +156,7 @@ public class DragAndDropGame : BaseGame
 	}
 
 	private void OnCardDrop(NotificationCenter.Notification note){
-		if (!gameIsRunning) {
+		if (!gameIsRunning || !isDragging) {
 			return;
 		}
 		DraggingCard card = cardDragged.GetComponent<DraggingCard> ();
@@ -251,8 +251,13 @@ public class DragAndDropGame : BaseGame
 	private void ReplaceAndAsk(){
 		DraggingCard card = currentCard.cardHoldingThis;
 		cardsOnScreen.Remove (currentCard);
-		// Weighed cards are held out of the deck until the scale resets or the deck runs out.
-		cardsInWeigh.Add (currentCard);
+		// Weighed cards are held out of the deck until the scale resets or the deck runs out; the
+		// card that filled the scale has just been reset with the others, so it goes to the deck.
+		if (emptyCardPointer == 1) {
+			cardsOnDeck.Add (currentCard);
+		} else {
+			cardsInWeigh.Add (currentCard);
+		}
 		MM_Card temp = GetSortedCardByWeight();
 		if (temp.cardSprite != null) {
 			card.SetCard (temp.cardSprite);

@@ -54,7 +54,7 @@ public class DraggingCard : MonoBehaviour, IBeginDragHandler, IDragHandler, IEnd
 
     public void OnEndDrag (PointerEventData eventData)
 	{
-        if (isDragDisabled) {
+        if (isDragDisabled || !isTheMovingCard) {
             return;
         }
 
@@ -89,8 +89,8 @@ public class DraggingCard : MonoBehaviour, IBeginDragHandler, IDragHandler, IEnd
 
     public void OnBeginDrag (PointerEventData eventData)
     {
-        // The game interaction flag is checked only here; OnDrag and OnEndDrag check
-        // isDragDisabled alone.
+        // The game interaction flag is checked only here; OnDrag and OnEndDrag act only on a drag
+        // that began here.
         if ( !WindowManager.Instance.gameInteractionEnabled ) 
             return;
 

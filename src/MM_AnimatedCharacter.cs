@@ -55,10 +55,12 @@ public class MM_AnimatedCharacter : MonoBehaviour {
 
 		if (picObj.currentMaterial == null) {
 			Debug.Log ("null material");
+			return;
 		}
 
 		if (spr == null) {
 			Debug.Log ("null sprite");
+			return;
 		}
 		picObj.currentMaterial.color = Color.white;
 		picObj.currentMaterial.mainTexture = spr.texture;

@@ -71,7 +71,10 @@ public class Timer : MonoBehaviour {
 		if(newElapsedTime < 0) newElapsedTime = 0;
 		
 		tweening = true;
+		// An earlier refill still running is stopped, so only one tween drives elapsedTime.
+		iTween.StopByName(gameObject, "refillTween");
 		iTween.ValueTo (gameObject, iTween.Hash (
+			"name", "refillTween",
 			"from", elapsedTime,
 			"to", newElapsedTime, 		
 			"time", 1.5f,

@@ -17,22 +17,27 @@ public class UserDataManager : Singleton<UserDataManager> {
 		saveFilePath = Application.persistentDataPath + "/ma_" + bookId + "userdata.dat";
 		
 		// currentUser is cleared before reading. If the file fails to deserialize, it stays null
-		// and neither callback runs.
+		// and a new user is made as on first use.
 		ClearUserData();
 		
 		try {
 			if (SaveAvailable) {
 				using (FileStream fs = File.Open( saveFilePath, FileMode.Open )) {
 					Singleton<UserDataManager>.Instance.currentUser = SerialiseHelper.DeSerialise<UserData>(fs);
-					LoadComplete();
 				}
 			}
 			else {
 				Debug.Log("Seems like first use");
-				HandleFirstUse();
 			}
 		} catch {
-			Debug.Log("Loading userdata failed, file is corrupt");
+		}
+		if (Singleton<UserDataManager>.Instance.currentUser != null) {
+			LoadComplete();
+		} else {
+			if (SaveAvailable) {
+				Debug.Log("Loading userdata failed, file is corrupt");
+			}
+			HandleFirstUse();
 		}
 	}
 	

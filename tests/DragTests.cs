@@ -20,6 +20,7 @@ public class DragTests {
 		Assert.Contains("ScoreCurrent text=\"2\"", output);
 		Assert.Contains("Card1Face texture=" + word + "\n", output.Replace("\r", ""));
 		Assert.DoesNotContain("Saying", output);
+		Assert.Contains("ScoreCurrent text=\"2\"", session.Run("drag " + ShelfCard(session, word, false) + " Drop", "show"));
 		Assert.Contains("Saying", session.Run("wait 2"));
 
 		string wrong = ShelfCard(session, session.Said(), false);
