@@ -69,7 +69,7 @@ public class GameEndPopup : MonoBehaviour {
 
 		// Create Achievement Items
 		for (int x = 0; x < achievements.Count; x++) {
-			GameObject tmpGo = GameObject.Instantiate (achievementItem) as GameObject;
+			GameObject tmpGo = GameObject.Instantiate (achievementItem);
 			// Passing false keeps the prefab's local layout instead of its world position.
 			tmpGo.transform.SetParent (achievementHolder.transform, false);
 

@@ -90,20 +90,20 @@ public class PracticeScene : MonoBehaviour
 					isLocked = true;	
 				}
 				
-				GameObject newLine = (GameObject) Instantiate(linePrefab);
+				GameObject newLine = Instantiate(linePrefab);
 				PracticeLine line = newLine.GetComponent<PracticeLine>();
 				line.InitialiseLine(itemsA[1], isLocked);
 				newLine.transform.SetParent(contentArea.transform, false);	
 				
 				if(!isLocked)
 				{
-					GameObject itemHolder = (GameObject) Instantiate(gridHolderPrefab);
+					GameObject itemHolder = Instantiate(gridHolderPrefab);
 					GridLayoutGroup grid = itemHolder.GetComponent<GridLayoutGroup>();			
 					itemHolder.transform.SetParent(contentArea.transform, false);
 					
 					for(int w=0; w<words.Length; w++)
 					{
-						GameObject newItem = (GameObject) Instantiate(cardPrefab);
+						GameObject newItem = Instantiate(cardPrefab);
 						PracticeCard practice = newItem.GetComponent<PracticeCard>();
 					    string currentValue = words[w];
 						string soundLetter = currentValue;

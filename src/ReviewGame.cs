@@ -671,7 +671,7 @@ public class ReviewGame : BaseGame
 			GameObject newChar;
 			for(int i = 0 ; i < characters.Length;i++)
 			{
-				newChar = Instantiate(characters[i]) as GameObject ;
+				newChar = Instantiate(characters[i]);
 				newChar.transform.SetParent(canvas,false );
 
 				newChar.SetActive(false);

@@ -88,7 +88,7 @@ public class Score : MonoBehaviour {
 		targetScoreTxt.text = "/" + targetScore.ToString();
 		
 		// Both are floats, so this divides without truncation, e.g. 3/10 gives 0.3.
-		float percentageFilled = 1.0f * (currentScore/targetScore);
+		float percentageFilled = currentScore/targetScore;
 		
 		if(percentageFilled < 0.25f) {
 			if(!baseRenderer.sprite.Equals(level1)) {

@@ -316,7 +316,7 @@ public class SingleTapGame : BaseGame
 	
 	private void InitCharacter(GameObject gO)
 	{
-		GameObject newChar = Instantiate(gO) as GameObject;
+		GameObject newChar = Instantiate(gO);
 		newChar.transform.SetParent(canvas, false);
 		MM_AnimatedCharacter newAnimChar = newChar.GetComponent<MM_AnimatedCharacter>();
 		// charNum counts the characters created, and StartQuestions waits until it equals
