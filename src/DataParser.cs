@@ -52,11 +52,10 @@ public class DataParser
 	public void ParseLevelData(TextAsset textAsset)
 	{
 		GameManager gM = Singleton<GameManager>.Instance;
-		string fileString = textAsset.text;
 		
 		// Splits on '\n' only. Windows line endings leave '\r' on each line, and a trailing
 		// newline adds an empty entry.
-		gM.levelData = fileString.Split("\n"[0]);
+		gM.levelData = textAsset.text.Split("\n"[0]);
 
 	}
 	

@@ -113,10 +113,7 @@ public class GameManager : Singleton<GameManager>
 		}
 		string unitLine = levelData[thisUnit];
 		string[] line = unitLine.Split(',');
-		string reviewMs = line[1] ;
-		
-		
-		return reviewMs;
+		return line[1];
 	}
 	
 	

@@ -197,16 +197,14 @@ public class LevelScene : MonoBehaviour
 			{
 				string resource = itemsA[2];
 				
-				UnitNode temp = unitLocalNodes[unitNodeCount];
-                temp.InitUnit(resource, unitNum, type, state,false);
+				unitLocalNodes[unitNodeCount].InitUnit(resource, unitNum, type, state,false);
 				unitNodeCount++;
 			}
 			else
 			{
 				string reviewTitle = itemsA[2];
 				
-				ReviewNode temp = reviewLocalNodes[reviewNodeCount];
-				temp.InitReview(unitNum, reviewTitle, state);
+				reviewLocalNodes[reviewNodeCount].InitReview(unitNum, reviewTitle, state);
 				reviewNodeCount++;
 			}
 			
@@ -232,8 +230,7 @@ public class LevelScene : MonoBehaviour
 	{
 		if(!Singleton<WindowManager>.Instance.gameInteractionEnabled) return;
 			
-		var objectSender = note.sender.gameObject;
-		UnitNode node = objectSender.GetComponent<UnitNode>();
+		UnitNode node = note.sender.gameObject.GetComponent<UnitNode>();
 		
 		if(node.currentState == UnitNode.UnitStates.locked) return;
 		
@@ -248,12 +245,6 @@ public class LevelScene : MonoBehaviour
 		if(currentUser.currentUnit==Singleton<GameManager>.Instance.selectedUnit)
 		{
 			Singleton<GameManager>.Instance.selectedDifficulty = currentUser.currentStage;		
-		}
-		
-		if(node.isReview)
-		{
-			ReviewNode reviewNode = objectSender.GetComponent<ReviewNode>();
-			
 		}
 		
 		AddWhiteWipeOut();

@@ -29,30 +29,25 @@ public class TrophyCell : MonoBehaviour {
 		scoreText.text = score.ToString();
 
 		//trophy 1
-		Image trophyImg;
 		// Each tier met clears that image's material; unmet tiers keep the one set in the scene.
 		if (score >= (int)Singleton<GameManager>.Instance.settings["review_score_tire1"]) {
-			trophyImg = trophyImages[0];
-			trophyImg.material = null;
+			trophyImages[0].material = null;
 		}
 		
 		//trophy 2
 		if (score >= (int)Singleton<GameManager>.Instance.settings["review_score_tire2"]) {
-			trophyImg = trophyImages[1];
-			trophyImg.material = null;
+			trophyImages[1].material = null;
 		}
 		
 		
 		//trophy 3
 		if (score >= (int)Singleton<GameManager>.Instance.settings["review_score_tire3"]) {
-			trophyImg = trophyImages[2];
-			trophyImg.material = null;
+			trophyImages[2].material = null;
 		}
 		
 		//trophy 4
 		if (score >= (int)Singleton<GameManager>.Instance.settings["review_score_tire4"]) {
-			trophyImg = trophyImages[3];
-			trophyImg.material = null;
+			trophyImages[3].material = null;
 		}
 	}
 }
