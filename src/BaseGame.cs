@@ -96,10 +96,10 @@ public class BaseGame : MonoBehaviour {
 		gameTimeLimit = 0;
 		if (currentDifficulty == 2) {
 			// The settings value must be a boxed int, or this cast throws.
-			gameTimeLimit = (int)Singleton<GameManager>.Instance.settings["stage_b_time_duration"];
+			gameTimeLimit = (int)Singleton<GameManager>.Instance.settings[GameManager.STAGEB_TIME];
 		} else if (currentDifficulty == 3) {
 			currentGoal = 25;
-			gameTimeLimit = (int)Singleton<GameManager>.Instance.settings["stage_c_time_duration"];
+			gameTimeLimit = (int)Singleton<GameManager>.Instance.settings[GameManager.STAGEC_TIME];
 		}
 
 		// Unit type 4 uses no level alert, bonus or main timer. It pauses and resumes

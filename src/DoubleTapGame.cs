@@ -202,7 +202,7 @@ public class DoubleTapGame : BaseGame
 		// that run the timer.
 		consecutiveHit++;
 		if (currentDifficulty > 1) {
-			bonusScript.AddLiquid (20);
+			bonusScript.AddLiquid (kBonusHitValue);
 		}
 		score += currentCard.value;
 		scoreScript.UpdateScore (score);

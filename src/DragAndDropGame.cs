@@ -187,7 +187,7 @@ public class DragAndDropGame : BaseGame
 	{
 		consecutiveHit++;
 		if (currentDifficulty > 1) {
-			bonusScript.AddLiquid (20);
+			bonusScript.AddLiquid (kBonusHitValue);
 		}
 		score += currentCard.value;
 		scoreScript.UpdateScore (score);

@@ -64,13 +64,13 @@ public class ReviewEndPopup : GameEndPopup {
 		string badgeSpriteName = "badge_" + reviewId + "_";
 		// Tiers are tested from highest to lowest, so the first threshold met decides the badge,
 		// e.g. "badge_2_3".
-		if (score >= (int)Singleton<GameManager>.Instance.settings["review_score_tire4"]) {
+		if (score >= (int)Singleton<GameManager>.Instance.settings[GameManager.REVIEW_SCORE_TIER4]) {
 			badgeSpriteName += "4";
-		} else if (score >= (int)Singleton<GameManager>.Instance.settings["review_score_tire3"]) {
+		} else if (score >= (int)Singleton<GameManager>.Instance.settings[GameManager.REVIEW_SCORE_TIER3]) {
 			badgeSpriteName += "3";
-		} else if (score >= (int)Singleton<GameManager>.Instance.settings["review_score_tire2"]) {
+		} else if (score >= (int)Singleton<GameManager>.Instance.settings[GameManager.REVIEW_SCORE_TIER2]) {
 			badgeSpriteName += "2";
-		} else if (score >= (int)Singleton<GameManager>.Instance.settings["review_score_tire1"]) {
+		} else if (score >= (int)Singleton<GameManager>.Instance.settings[GameManager.REVIEW_SCORE_TIER1]) {
 			badgeSpriteName += "1";
 		} else {
 			// Below tier 1 no badge is loaded and the badge is hidden.

@@ -217,7 +217,7 @@ public class SingleTapGame : BaseGame
 		// The bonus meter is used only above difficulty 1, the same levels that run the timer.
 		if (currentDifficulty > 1)
 		{
-			bonusScript.AddLiquid(20);
+			bonusScript.AddLiquid(kBonusHitValue);
 		}
 		
 		score += currentCard.value;

@@ -30,23 +30,23 @@ public class TrophyCell : MonoBehaviour {
 
 		//trophy 1
 		// Each tier met clears that image's material; unmet tiers keep the one set in the scene.
-		if (score >= (int)Singleton<GameManager>.Instance.settings["review_score_tire1"]) {
+		if (score >= (int)Singleton<GameManager>.Instance.settings[GameManager.REVIEW_SCORE_TIER1]) {
 			trophyImages[0].material = null;
 		}
 		
 		//trophy 2
-		if (score >= (int)Singleton<GameManager>.Instance.settings["review_score_tire2"]) {
+		if (score >= (int)Singleton<GameManager>.Instance.settings[GameManager.REVIEW_SCORE_TIER2]) {
 			trophyImages[1].material = null;
 		}
 		
 		
 		//trophy 3
-		if (score >= (int)Singleton<GameManager>.Instance.settings["review_score_tire3"]) {
+		if (score >= (int)Singleton<GameManager>.Instance.settings[GameManager.REVIEW_SCORE_TIER3]) {
 			trophyImages[2].material = null;
 		}
 		
 		//trophy 4
-		if (score >= (int)Singleton<GameManager>.Instance.settings["review_score_tire4"]) {
+		if (score >= (int)Singleton<GameManager>.Instance.settings[GameManager.REVIEW_SCORE_TIER4]) {
 			trophyImages[3].material = null;
 		}
 	}
