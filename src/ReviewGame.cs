@@ -342,8 +342,8 @@ public class ReviewGame : BaseGame
 	private void OnCharacterAnimEnd (NotificationCenter.Notification note)
 	{
 		// Check which anim ENDED
-		Hashtable userData = note.data;
-		string anim = (string)userData["anim"];
+		Hashtable data = note.data;
+		string anim = (string)data["anim"];
 		// Can also pick up the character who ended
 
 		Debug.Log (anim + " just ended!");
@@ -446,22 +446,22 @@ public class ReviewGame : BaseGame
 		}
 
 		// Check Unit Complete achievement
-		Achievement tempAchievement = GameManager.Instance.achievements[(int)Indexes_Achievement.ACHIEVEMENT_SIGN_UP];
+		Achievement tempAchievement = GameManager.Instance.achievements[(int)Indexes_Achievement.ACHIEVEMENT_PIONEER];
 		if (totalCompleted >= tempAchievement.complete)
 		{
-			if(currentUser.achievements[(int)Indexes_Achievement.ACHIEVEMENT_SIGN_UP] == (int)Achievement_State.ACHIEVEMENT_NOT_EARNED)
+			if(currentUser.achievements[(int)Indexes_Achievement.ACHIEVEMENT_PIONEER] == (int)Achievement_State.ACHIEVEMENT_NOT_EARNED)
 			{
-				currentUser.achievements[(int)Indexes_Achievement.ACHIEVEMENT_SIGN_UP] = 1;
-				runtimeAchievements.Add(allAchievementSprites[(int)Indexes_Achievement.ACHIEVEMENT_SIGN_UP]);
+				currentUser.achievements[(int)Indexes_Achievement.ACHIEVEMENT_PIONEER] = 1;
+				runtimeAchievements.Add(allAchievementSprites[(int)Indexes_Achievement.ACHIEVEMENT_PIONEER]);
 				didAchievement = true;
 			}
 		}
-		tempAchievement = GameManager.Instance.achievements[(int)Indexes_Achievement.ACHIEVEMENT_SKINNED_WRIT];
+		tempAchievement = GameManager.Instance.achievements[(int)Indexes_Achievement.ACHIEVEMENT_EXPLORER];
 		if (totalCompleted > tempAchievement.complete) {
 
-			if (currentUser.achievements [(int)Indexes_Achievement.ACHIEVEMENT_SKINNED_WRIT] == (int)Achievement_State.ACHIEVEMENT_NOT_EARNED) {
-				currentUser.achievements [(int)Indexes_Achievement.ACHIEVEMENT_SKINNED_WRIT] = 1;
-				runtimeAchievements.Add (allAchievementSprites [(int)Indexes_Achievement.ACHIEVEMENT_SKINNED_WRIT]);
+			if (currentUser.achievements [(int)Indexes_Achievement.ACHIEVEMENT_EXPLORER] == (int)Achievement_State.ACHIEVEMENT_NOT_EARNED) {
+				currentUser.achievements [(int)Indexes_Achievement.ACHIEVEMENT_EXPLORER] = 1;
+				runtimeAchievements.Add (allAchievementSprites [(int)Indexes_Achievement.ACHIEVEMENT_EXPLORER]);
 				didAchievement = true;
 			}
 		}
@@ -522,7 +522,7 @@ public class ReviewGame : BaseGame
 			beltPos.x += 2272;
 			contraptions[5].transform.localPosition = beltPos;
 		}
-		int multiplier = 1;
+		int direction = 1;
 		itemsToRemove.Clear ();
 
 		// Check for active characters off screen (since they are moved/replenish)
@@ -534,17 +534,17 @@ public class ReviewGame : BaseGame
 			beltPos = item.transform.localPosition;
 			if(beltPos.y < 0)
 			{
-				multiplier = -1; // SECOND BELT
+				direction = -1; // SECOND BELT
 			}
 			else
 			{
-				multiplier = 1;
+				direction = 1;
 			}
-			beltPos.x -= multiplier * moveDistance;
+			beltPos.x -= direction * moveDistance;
 			item.transform.localPosition = beltPos;
 
 			// Going RIGHT Belt - outwards
-			if(multiplier == 1)
+			if(direction == 1)
 			{
 				if(beltPos.x <= belt1DespawnPos.x)
 				{
