@@ -112,8 +112,8 @@ public class AssetLoadingManager : Singleton<AssetLoadingManager>
 		
 		yield return StartCoroutine(request);
 		
-		AudioClip tA = request.GetAsset<AudioClip>();
-		axn(tA);
+		AudioClip clip = request.GetAsset<AudioClip>();
+		axn(clip);
 
 	}
 	

@@ -478,9 +478,9 @@ public class BaseGame : MonoBehaviour {
 			// ONLY UNLOCKS THE LEVEL
 			// DOES NOT work in phonics books, but is here anyw
 			
-			int unit = Singleton<GameManager>.Instance.currentUnitType;
+			int unitType = Singleton<GameManager>.Instance.currentUnitType;
 			// Unit type 4 completes on any win. Other types complete only on difficulty 3.
-			if (unit==4) {
+			if (unitType==4) {
 				currentUser.completedUnits[Singleton<GameManager>.Instance.selectedUnit-1] = 1;
 			} else {
 				if (Singleton<GameManager>.Instance.selectedDifficulty==3) {
@@ -500,11 +500,11 @@ public class BaseGame : MonoBehaviour {
 		AudioManager.Main.PlayNewSound( clickSnd, false, false, null );
 		
 		// phonics
-		int unit = Singleton<GameManager>.Instance.currentUnitType;
+		int unitType = Singleton<GameManager>.Instance.currentUnitType;
 		// Unit type 4 always moves on to the next unit. Other types step difficulty 1, 2, 3, and
 		// after 3 wrap to 1 and move on. currentUnit and currentStage change only when playing the
 		// user's current unit, so replaying an older unit never lowers progress.
-		if (unit==4) {
+		if (unitType==4) {
 			// update review
 			currentUser.completedUnits[Singleton<GameManager>.Instance.selectedUnit-1] = 1;
 
@@ -515,7 +515,7 @@ public class BaseGame : MonoBehaviour {
 			}
 			
 			// The next type is looked up before selectedUnit is incremented.
-			unit = Singleton<GameManager>.Instance.FindNextUnitType(Singleton<GameManager>.Instance.selectedUnit);
+			unitType = Singleton<GameManager>.Instance.FindNextUnitType(Singleton<GameManager>.Instance.selectedUnit);
 			Singleton<GameManager>.Instance.selectedUnit+=1;
 			
 		} else {
@@ -529,7 +529,7 @@ public class BaseGame : MonoBehaviour {
 					currentUser.currentUnit = Singleton<GameManager>.Instance.selectedUnit+1;
 				}
 				
-				unit = Singleton<GameManager>.Instance.FindNextUnitType(Singleton<GameManager>.Instance.selectedUnit);
+				unitType = Singleton<GameManager>.Instance.FindNextUnitType(Singleton<GameManager>.Instance.selectedUnit);
 				Singleton<GameManager>.Instance.selectedUnit+=1;
 			} else if (currentUser.currentUnit==Singleton<GameManager>.Instance.selectedUnit) {
 				// Stage only rises. For example, replaying stage 1 when currentStage is 3 leaves
@@ -540,30 +540,30 @@ public class BaseGame : MonoBehaviour {
 			}
 		}
 
-		Singleton<GameManager>.Instance.currentUnitType = unit;
+		Singleton<GameManager>.Instance.currentUnitType = unitType;
 		UserDataManager.SaveUserData();
 
 		// A unit type of -1 goes back to level selection.
-		if (unit==-1) {
+		if (unitType==-1) {
 			WindowManager.ChangeScene(WindowManager.GameScenes.levelselection);
 		} else {
 			// This makes the next scene skip the wipe-in delay.
 			Singleton<GameManager>.Instance.isReloading = true;
 		
 			// Unit types 1 to 4 map to game1 to game4. Any other value changes no scene.
-			if (unit==1) {
+			if (unitType==1) {
 				WindowManager.ChangeScene(WindowManager.GameScenes.game1);
 			}
 			
-			if (unit==2) {
+			if (unitType==2) {
 				WindowManager.ChangeScene(WindowManager.GameScenes.game2);
 			}
 			
-			if (unit==3) {
+			if (unitType==3) {
 				WindowManager.ChangeScene(WindowManager.GameScenes.game3);
 			}
 			
-			if (unit==4) {
+			if (unitType==4) {
 				WindowManager.ChangeScene(WindowManager.GameScenes.game4);
 			}
 		}

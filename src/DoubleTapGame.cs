@@ -241,48 +241,48 @@ public class DoubleTapGame : BaseGame
 		platform = platforms[1];
 		platform.SetActive(true);
 		Vector3 pos = platform.transform.localPosition;
-		float val = Screen.width;
+		float screenWidth = Screen.width;
 		// Odd platforms start one screen width to the left and even ones to the right, then slide
 		// back in with staggered delays.
-		pos.x -= val;
+		pos.x -= screenWidth;
 		platform.transform.localPosition = pos;
 		iTween.MoveTo(platform, iTween.Hash("x", girderDestinations[1], "islocal", true, "easeType", "easeOutBack", "time", girderTweenTime));
 
 		platform = platforms[2];
 		platform.SetActive(true);
 		pos = platform.transform.localPosition;
-		pos.x += val;
+		pos.x += screenWidth;
 		platform.transform.localPosition = pos;
 		iTween.MoveTo(platform, iTween.Hash("x", girderDestinations[2], "islocal", true, "easeType", "easeOutBack", "time", girderTweenTime, "delay", 0.1));
 
 		platform = platforms[3];
 		platform.SetActive(true);
 		pos = platform.transform.localPosition;
-		pos.x -= val;
+		pos.x -= screenWidth;
 		platform.transform.localPosition = pos;
 		iTween.MoveTo(platform, iTween.Hash("x", girderDestinations[3], "islocal", true, "easeType", "easeOutBack", "time", girderTweenTime, "delay", 0.3));
 
 		platform = platforms[4];
 		platform.SetActive(true);
 		pos = platform.transform.localPosition;
-		pos.x += val;
+		pos.x += screenWidth;
 		platform.transform.localPosition = pos;
 		iTween.MoveTo(platform, iTween.Hash("x", girderDestinations[4], "islocal", true, "easeType", "easeOutBack", "time", girderTweenTime, "delay", 0.2));
 	}
 
 	private void AddCharacters(){
 		/* maximum 5 characters in a pool so choosing from random between them */ 
-		List<GameObject> temp = new List<GameObject> ();
+		List<GameObject> charPool = new List<GameObject> ();
 		for (int i = 0; i < 5; i++) {
-			temp.Add (GameManager.Instance.AllCharacters [i]);
+			charPool.Add (GameManager.Instance.AllCharacters [i]);
 		}
 		characters = new MM_AnimatedCharacter[displayNum];
 		charNum = 0;
 		int index;
 		for (int i = 0; i < displayNum; i++) {
-			index = UnityEngine.Random.Range (0, temp.Count);
-			InitCharacter (temp [index]);
-			temp.RemoveAt (index);
+			index = UnityEngine.Random.Range (0, charPool.Count);
+			InitCharacter (charPool [index]);
+			charPool.RemoveAt (index);
 		}
 		NotificationCenter.DefaultCenter.AddObserver (this, "OnCharacterTap");
 		NotificationCenter.DefaultCenter.AddObserver (this, "OnCharacterAnimEnd");
@@ -291,9 +291,9 @@ public class DoubleTapGame : BaseGame
 	private void InitCharacter(GameObject gO){
 		GameObject character = Instantiate<GameObject> (gO);
 		character.transform.SetParent (canvas, false);
-		MM_AnimatedCharacter temp = character.GetComponent<MM_AnimatedCharacter> ();
-		characters.SetValue (temp, charNum);
-		temp.playTaggedAnimation ("silentflipoff");
+		MM_AnimatedCharacter newAnimChar = character.GetComponent<MM_AnimatedCharacter> ();
+		characters.SetValue (newAnimChar, charNum);
+		newAnimChar.playTaggedAnimation ("silentflipoff");
 		character.SetActive (false);
 		charNum++;
 	}

@@ -227,18 +227,18 @@ public class DragAndDropGame : BaseGame
 
 	private void StartQuestions(){
 		DraggingCard card;
-		MM_Card temp;
+		MM_Card nextCard;
 
 		for (int i = 0; i < displayNum; i++) {
 			card = allCardsInShelf [i];
 			card.gameObject.SetActive (true);
-			temp = GetSortedCardByWeight ();
-			if (temp.cardSprite != null) {
-				card.SetCard (temp.cardSprite);
+			nextCard = GetSortedCardByWeight ();
+			if (nextCard.cardSprite != null) {
+				card.SetCard (nextCard.cardSprite);
 			} else {
-				card.LoadCard (temp.keySoundName);
+				card.LoadCard (nextCard.keySoundName);
 			}
-			temp.cardHoldingThis = card;
+			nextCard.cardHoldingThis = card;
 		}
 		if (currentDifficulty > 1) {
 			timerScript.StartTimer ();
@@ -258,13 +258,13 @@ public class DragAndDropGame : BaseGame
 		} else {
 			cardsInWeigh.Add (currentCard);
 		}
-		MM_Card temp = GetSortedCardByWeight();
-		if (temp.cardSprite != null) {
-			card.SetCard (temp.cardSprite);
+		MM_Card nextCard = GetSortedCardByWeight();
+		if (nextCard.cardSprite != null) {
+			card.SetCard (nextCard.cardSprite);
 		} else {
-			card.LoadCard (temp.keySoundName);
+			card.LoadCard (nextCard.keySoundName);
 		}
-		temp.cardHoldingThis = card;
+		nextCard.cardHoldingThis = card;
 		card.gameObject.SetActive (true);
 		AskQuestion ();
 	}

@@ -106,10 +106,10 @@ public class PracticeScene : MonoBehaviour
 						GameObject newItem = Instantiate(cardPrefab);
 						PracticeCard practice = newItem.GetComponent<PracticeCard>();
 					    string currentValue = words[w];
-						string soundLetter = currentValue;
+						string imageName = currentValue;
 						string spellLetter = currentValue;
 						
-						string imageName = currentValue;
+						string soundLetter = currentValue;
 						
 						
 						// The last word carries one trailing character that is cut off. For
@@ -117,22 +117,22 @@ public class PracticeScene : MonoBehaviour
 						// Substring throw.
 						if(w==words.Length-1)
 						{
-							string newString = soundLetter.Substring(0, soundLetter.Length - 1);
-							soundLetter = newString;
-							spellLetter = newString;
+							string newString = imageName.Substring(0, imageName.Length - 1);
 							imageName = newString;
+							spellLetter = newString;
+							soundLetter = newString;
 						}
 	
-						// A special word swaps in its own image and spelling; the sound name stays
+						// A special word swaps in its own sound and spelling; the image name stays
 						// as the raw word.
-						SpecialWord special = Singleton<GameManager>.Instance.FindSpecialWord(soundLetter);
+						SpecialWord special = Singleton<GameManager>.Instance.FindSpecialWord(imageName);
 						if(special != null)
 						{
-							imageName = special.sound;
+							soundLetter = special.sound;
 							spellLetter = special.spell;
 						}
 						
-						practice.InitialiseItemCard(spellLetter, imageName, soundLetter);
+						practice.InitialiseItemCard(spellLetter, soundLetter, imageName);
 						newItem.transform.SetParent(itemHolder.transform, false);
 					}
 				}

@@ -7,11 +7,11 @@ public class ReviewNode : UnitNode {
 	/// <summary>
 	/// Review nodes always use unit type 4, whatever type the map passes.
 	/// </summary>
-	public void InitReview(int unit_id, string id, UnitStates state) {
+	public void InitReview(int unit_id, string reviewTitle, UnitStates state) {
 		unitType = 4;
 		unitId = unit_id;
 		currentState = state;
-		stageText.text = id;
+		stageText.text = reviewTitle;
 
 		UpdateState();
 	}

@@ -81,8 +81,8 @@ public class WindowManager : Singleton<WindowManager> {
 		Singleton<GameManager>.Instance.isPaused = false;
 		Singleton<WindowManager>.Instance.DefaultInteractionState();
 		Canvas loaderCanvas = Singleton<WindowManager>.Instance.gearLoader.GetComponent<Canvas>();
-		CustomFadeTransition fadeToBlack = new CustomFadeTransition() { nextSceneName = nextSceneName, fadeToColor = Color.white, loaderCanvas = loaderCanvas };
-		TransitionKit.instance.transitionWithDelegate( fadeToBlack );
+		CustomFadeTransition fadeToWhite = new CustomFadeTransition() { nextSceneName = nextSceneName, fadeToColor = Color.white, loaderCanvas = loaderCanvas };
+		TransitionKit.instance.transitionWithDelegate( fadeToWhite );
 	}
 
 	/// <summary>
