@@ -33,34 +33,34 @@ public class SerialiseHelper: MonoBehaviour
 	/// </summary>
 	public static T DeSerialise<T>(Stream input)
 	{
-		T serialised = default(T);
+		T deserialised = default(T);
 		XmlSerializer serialiser = new XmlSerializer(typeof(T)); //Define what type to deserialize.
 		try
 		{
-		serialised = (T)serialiser.Deserialize(input);
+		deserialised = (T)serialiser.Deserialize(input);
 
 		}
 		catch
 		{
 		}
-		return serialised;
+		return deserialised;
 	}
 	
 	public static T DeSerialise<T>(byte[] input)
 	{
-		T serialised = default(T);
+		T deserialised = default(T);
 		XmlSerializer serialiser = new XmlSerializer(typeof(T)); //Define what type to deserialize.
 		try
 		{
 				using(MemoryStream stream = new MemoryStream(input)) {
-		serialised = (T)serialiser.Deserialize(stream);
+		deserialised = (T)serialiser.Deserialize(stream);
 				}
 
 		}
 		catch
 		{
 		}
-		return serialised;
+		return deserialised;
 	}
 	
 	

@@ -38,9 +38,9 @@ public class TouchDispatcher : MonoBehaviour {
 		// dataParam must not be null, or Length throws. A non-empty value is sent as data["name"],
 		// which OnBackToMap reads.
 		if (dataParam.Length>0) { 
-			Hashtable hb = new Hashtable(1);
-			hb.Add("name", dataParam);
-			NotificationCenter.Notification note = new NotificationCenter.Notification(this, touchUpEventToDispatch, hb);
+			Hashtable userInfo = new Hashtable(1);
+			userInfo.Add("name", dataParam);
+			NotificationCenter.Notification note = new NotificationCenter.Notification(this, touchUpEventToDispatch, userInfo);
 			NotificationCenter.DefaultCenter.PostNotification(note);
 		} else {
 			NotificationCenter.DefaultCenter.PostNotification(this, touchUpEventToDispatch);
